@@ -1,0 +1,6 @@
+public enum LeaderboardTimeScope
+{
+	Today = 0,
+	Week = 1,
+	AllTime = 2,
+}

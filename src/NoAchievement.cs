@@ -1,0 +1,146 @@
+using System;
+using UnityEngine;
+
+[AddComponentMenu("Prisavio/GameCenter/NoAchievement")]
+public class NoAchievement : MonoBehaviour
+{
+	public string mID = string.Empty;
+
+	public string mAndroidID = string.Empty;
+
+	public bool mIsProgressive;
+
+	private bool mIsListeningForAuthenticatoin;
+
+	private NoStatBool mIsAchievedStat;
+
+	private NoStatBool mIsReportedStat;
+
+	public bool isAchieved
+	{
+		get
+		{
+			return this.mIsAchievedStat.value;
+		}
+	}
+
+	public NoAchievement()
+	{
+	}
+
+	private void Awake()
+	{
+		this.mIsAchievedStat = base.gameObject.AddComponent<NoStatBool>();
+		this.mIsReportedStat = base.gameObject.AddComponent<NoStatBool>();
+		this.mIsAchievedStat.mKey = string.Concat(this.mID, "IsAchieved");
+		this.mIsReportedStat.mKey = string.Concat(this.mID, "IsReported");
+		this.mIsAchievedStat.Init();
+		this.mIsReportedStat.Init();
+	}
+
+	public void Report(double inProgress = 100)
+	{
+		this.ReportAchieved(inProgress);
+	}
+
+	private void ReportAchieved(double inProgress)
+	{
+		if (this.mIsAchievedStat.value && this.mIsReportedStat.value)
+		{
+			return;
+		}
+		string str = this.mID;
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			str = this.mAndroidID;
+		}
+		if (inProgress >= 100)
+		{
+			this.mIsAchievedStat.SetStat(true, true);
+			UnityEngine.Debug.Log(string.Concat("NoAchievement:", this.mID, " Achieved!"));
+		}
+		this.mIsReportedStat.SetStat(false, true);
+		if (NoGameCenter.sInstance != null)
+		{
+			NoGameCenter.sInstance.ReportAchievement(str, inProgress);
+		}
+		if (Application.isEditor && inProgress == 100)
+		{
+			this.OnReportSucceeded(this.mID);
+			this.OnReportSucceeded(this.mAndroidID);
+		}
+	}
+
+	public static void ReportProgress(string inId, float inProgress = 100)
+	{
+		NoAchievement[] noAchievementArray = UnityEngine.Object.FindObjectsOfType(typeof(NoAchievement)) as NoAchievement[];
+		for (int i = 0; i < (int)noAchievementArray.Length; i++)
+		{
+			if (noAchievementArray[i].mID == inId)
+			{
+				noAchievementArray[i].ReportAchieved((double)inProgress);
+				return;
+			}
+		}
+	}
+
+	private void Start()
+	{
+		if (NoGameCenter.sInstance != null && this.mIsAchievedStat.value && !this.mIsReportedStat.value)
+		{
+			if (NoGameCenter.sInstance.isAuthenticated)
+			{
+				this.ReportAchieved(100);
+			}
+			else
+			{
+				this.mIsListeningForAuthenticatoin = true;
+				NoGameCenter.sInstance.HandleAuthentication += new NoGameCenter.OnAction(this.OnAuthentication);
+			}
+		}
+		if (NoGameCenter.sInstance != null)
+		{
+			NoGameCenter.sInstance.HandleAchievementReportFailed += new NoGameCenter.OnString(this.OnReportFailed);
+			NoGameCenter.sInstance.HandleAchievementReportSucceeded += new NoGameCenter.OnString(this.OnReportSucceeded);
+		}
+	}
+
+	private void OnAuthentication()
+	{
+		this.ReportAchieved(100);
+		if (this.mIsListeningForAuthenticatoin && NoGameCenter.sInstance != null)
+		{
+			this.mIsListeningForAuthenticatoin = false;
+			NoGameCenter.sInstance.HandleAuthentication -= new NoGameCenter.OnAction(this.OnAuthentication);
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (NoGameCenter.sInstance != null)
+		{
+			NoGameCenter.sInstance.HandleAchievementReportFailed -= new NoGameCenter.OnString(this.OnReportFailed);
+			NoGameCenter.sInstance.HandleAchievementReportSucceeded -= new NoGameCenter.OnString(this.OnReportSucceeded);
+			if (this.mIsListeningForAuthenticatoin)
+			{
+				NoGameCenter.sInstance.HandleAuthentication -= new NoGameCenter.OnAction(this.OnAuthentication);
+			}
+		}
+	}
+
+	private void OnReportFailed(string inString)
+	{
+		if (inString == this.mID || inString == this.mAndroidID)
+		{
+			this.mIsReportedStat.SetStat(false, true);
+		}
+	}
+
+	private void OnReportSucceeded(string inString)
+	{
+		if (inString == this.mID || inString == this.mAndroidID)
+		{
+			this.mIsReportedStat.SetStat(true, true);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+[AddComponentMenu("Prisavio/GameCenter/NoGameCenterAchievementButton")]
+[RequireComponent(typeof(NoButton))]
+public class NoGameCenterAchievementButton : MonoBehaviour
+{
+	public NoGameCenterAchievementButton()
+	{
+	}
+
+	private void OnButton()
+	{
+		if (NoGameCenter.sInstance != null)
+		{
+			NoGameCenter.sInstance.ShowAchievementsBoard();
+		}
+	}
+
+	private void Start()
+	{
+		NoButton component = base.GetComponent<NoButton>();
+		if (component != null)
+		{
+			component.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButton);
+		}
+	}
+}

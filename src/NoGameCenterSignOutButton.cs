@@ -1,0 +1,23 @@
+using UnityEngine;
+
+[RequireComponent(typeof(NoButton))]
+public class NoGameCenterSignOutButton : MonoBehaviour
+{
+	public NoGameCenterSignOutButton()
+	{
+	}
+
+	private void Awake()
+	{
+		base.GetComponent<NoButton>().HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButtonTriggered);
+	}
+
+	private void OnButtonTriggered()
+	{
+		if (NoGameCenter.sInstance == null)
+		{
+			return;
+		}
+		NoGameCenter.sInstance.SignOut();
+	}
+}
