@@ -216,6 +216,11 @@ namespace UnityEngine
 		{
 			if (inObject.mIsDestroyed) return;
 			GameObject aGo = inObject as GameObject;
+			if (!(inObject is GameObject) && !(inObject is Component))
+			{
+				inObject.mIsDestroyed = true;
+				return;
+			}
 			if (aGo == null)
 			{
 				Component aComponent = (Component)inObject;
