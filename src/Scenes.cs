@@ -202,26 +202,24 @@ public static class Scenes
 		// The belt: its top runs from +z to -z, round the end and back underneath.
 		System.Collections.Generic.List<Vector3> aPoints = new System.Collections.Generic.List<Vector3>();
 		System.Collections.Generic.List<Vector3> aUps = new System.Collections.Generic.List<Vector3>();
-		foreach (float aZ in new float[] {kBeltEnd, kBeltEnd - 0.5f, 0.5f - kBeltEnd})
-		{
-			aPoints.Add(new Vector3(0.0f, 0.0f, aZ));
-			aUps.Add(Vector3.up);
-		}
-		for (int aHalf = 0; aHalf < 2; ++aHalf)
-		{
-			float aSign = aHalf == 0 ? -1.0f : 1.0f;
-			for (int i = 0; i <= 6; ++i)
-			{
-				float aAngle = Mathf.PI * i / 6.0f;
-				Vector3 aOut = new Vector3(0.0f, Mathf.Cos(aAngle) * (aHalf == 0 ? 1.0f : -1.0f), Mathf.Sin(aAngle) * aSign);
-				aPoints.Add(new Vector3(0.0f, -kEndRadius, aSign * kBeltEnd) + aOut * kEndRadius);
-				aUps.Add(aOut);
-			}
-			aPoints.Add(new Vector3(0.0f, aHalf == 0 ? -1.0f : 0.0f, -aSign * (kBeltEnd - 0.5f)));
-			aUps.Add(aHalf == 0 ? Vector3.down : Vector3.up);
-		}
 		aPoints.Add(new Vector3(0.0f, 0.0f, kBeltEnd));
 		aUps.Add(Vector3.up);
+		for (int aHalf = 0; aHalf < 2; ++aHalf)
+		{
+			float aSign = aHalf == 0 ? 1.0f : -1.0f;
+			foreach (float aZ in new float[] {kBeltEnd - 0.5f, 0.5f - kBeltEnd})
+			{
+				aPoints.Add(new Vector3(0.0f, aHalf == 0 ? 0.0f : -1.0f, aSign * aZ));
+				aUps.Add(aSign * Vector3.up);
+			}
+			for (int i = 1; i <= 6; ++i)
+			{
+				float aAngle = Mathf.PI * i / 6.0f;
+				Vector3 aOut = new Vector3(0.0f, aSign * Mathf.Cos(aAngle), -aSign * Mathf.Sin(aAngle));
+				aPoints.Add(new Vector3(0.0f, -kEndRadius, -aSign * kBeltEnd) + aOut * kEndRadius);
+				aUps.Add(aOut);
+			}
+		}
 
 		NoLine aLine = Make("Line", aTreadmill.transform).AddComponent<NoLine>();
 		aLine.points = aPoints.ToArray();
