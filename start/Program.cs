@@ -5,12 +5,10 @@ using UnityEngine;
 
 public static class Program
 {
-	public static int Main(string[] inArgs)
+	public static void Main()
 	{
-		Host.editor = Array.IndexOf(inArgs, "--editor") >= 0;
 		Scenes.Register();
 		Application.LoadLevel("Loader");
-		Host.Run(Console.In, Array.IndexOf(inArgs, "--fast") < 0);
-		return 0;
+		Host.Run(Console.In);
 	}
 }

@@ -552,7 +552,7 @@ namespace UnityEngine
 		}
 
 		// The player's loop: frames paced to real time, commands read from the input as they come.
-		public static void Run(TextReader inInput, bool inIsPaced)
+		public static void Run(TextReader inInput)
 		{
 			ConcurrentQueue<string> aLines = new ConcurrentQueue<string>();
 			bool aIsEnded = false;
@@ -572,11 +572,8 @@ namespace UnityEngine
 				while (aLines.TryDequeue(out aNext)) Command(aNext);
 				if (aWasEnded && aLines.IsEmpty && isIdle) break;
 				Step();
-				if (inIsPaced)
-				{
-					int aAhead = (int)(Time.time * 1000f - aClock.ElapsedMilliseconds);
-					if (aAhead > 0) Thread.Sleep(aAhead);
-				}
+				int aAhead = (int)(Time.time * 1000f - aClock.ElapsedMilliseconds);
+				if (aAhead > 0) Thread.Sleep(aAhead);
 			}
 		}
 	}
