@@ -254,8 +254,8 @@ public static class Scenes
 		GameObject aPlayer = Make("Player", null, typeof(Player), typeof(Actor), typeof(Rigidbody), typeof(ActorPhysics), typeof(ActorPush),
 			typeof(ActorDeathParticle), typeof(ActorJumpParticles), typeof(ActorBlownPaper));
 		aPlayer.GetComponent<Actor>().mName = "Player";
-		aPlayer.transform.position = new Vector3(-0.5f, 0.1f, -0.5f);
-		Box(Make("Collider", aPlayer.transform), new Vector3(0.0f, 0.4f, 0.0f), new Vector3(0.4f, 1.0f, 0.4f), false);
+		aPlayer.transform.position = new Vector3(-0.5f, 0.25f, -0.5f);
+		Box(Make("Collider", aPlayer.transform), new Vector3(0.0f, 0.25f, 0.0f), new Vector3(0.4f, 1.0f, 0.4f), false);
 
 		GameObject aVis = Make("Vis", aPlayer.transform);
 		Animator aAnimator = Make("Paper", aVis.transform, typeof(Animator), typeof(PlayerClipEvents)).GetComponent<Animator>();

@@ -445,14 +445,20 @@ namespace UnityEngine
 			RunCoroutines(true);
 			if (editor) DrawGizmos();
 			PrintUi();
-			foreach (Object aObject in sPendingDestroys.ToArray()) DestroyNow(aObject);
-			sPendingDestroys.Clear();
+			DestroyPending();
 			if (sPendingLevel != null)
 			{
 				string aLevel = sPendingLevel;
 				sPendingLevel = null;
 				LoadLevelNow(aLevel);
+				DestroyPending();
 			}
+		}
+
+		static void DestroyPending()
+		{
+			foreach (Object aObject in sPendingDestroys.ToArray()) DestroyNow(aObject);
+			sPendingDestroys.Clear();
 		}
 
 		// Runs the frames of the given span of game time.
