@@ -238,8 +238,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine aCoroutine in Host.sCoroutines) if (aCoroutine.mOwner == this) aCoroutine.mIsDone = true;
 		}
-
-		public static void print(object inMessage) { Debug.Log(inMessage); }
 	}
 
 	public class YieldInstruction { }
@@ -298,7 +296,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -416,8 +413,6 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 inPoint) { return localToWorldMatrix.MultiplyPoint(inPoint); }
 		public Vector3 InverseTransformPoint(Vector3 inPoint) { return worldToLocalMatrix.MultiplyPoint(inPoint); }
-		public Vector3 TransformDirection(Vector3 inDirection) { return rotation * inDirection; }
-		public Vector3 InverseTransformDirection(Vector3 inDirection) { return Quaternion.Inverse(rotation) * inDirection; }
 	}
 
 	public class RectTransform : Transform

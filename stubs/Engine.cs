@@ -33,7 +33,6 @@ namespace UnityEngine
 	{
 		static bool[] sButtons = new bool[3];
 		static bool[] sButtonsDown = new bool[3];
-		static bool[] sButtonsUp = new bool[3];
 		static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
 		static HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
 		static KeyCode sPendingKeyUp;
@@ -45,8 +44,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int inButton) { return sButtons[inButton]; }
 		public static bool GetMouseButtonDown(int inButton) { return sButtonsDown[inButton]; }
-		public static bool GetMouseButtonUp(int inButton) { return sButtonsUp[inButton]; }
-		public static bool GetKey(KeyCode inKey) { return sKeysDown.Contains(inKey); }
 		public static bool GetKeyDown(KeyCode inKey) { return sKeysDown.Contains(inKey); }
 		public static bool GetKeyUp(KeyCode inKey) { return sKeysUp.Contains(inKey); }
 
@@ -56,7 +53,6 @@ namespace UnityEngine
 		{
 			sButtons = new bool[3];
 			sButtonsDown = new bool[3];
-			sButtonsUp = new bool[3];
 			sKeysDown.Clear();
 			sKeysUp.Clear();
 			sPendingKeyUp = KeyCode.None;
@@ -68,7 +64,6 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			sButtonsDown = new bool[3];
-			sButtonsUp = new bool[3];
 			sKeysDown.Clear();
 			sKeysUp.Clear();
 			sIsPending = false;
@@ -82,7 +77,7 @@ namespace UnityEngine
 		{
 			if (sButtons[0] == inIsDown) return;
 			sButtons[0] = inIsDown;
-			if (inIsDown) sButtonsDown[0] = true; else sButtonsUp[0] = true;
+			sButtonsDown[0] = inIsDown;
 		}
 
 		internal static void Key(KeyCode inKey) { sKeysDown.Add(inKey); sPendingKeyUp = inKey; sIsPending = true; }
@@ -174,16 +169,8 @@ namespace UnityEngine
 			float aResult;
 			return sValues.TryGetValue(inKey, out aValue) && float.TryParse(aValue, NumberStyles.Float, CultureInfo.InvariantCulture, out aResult) ? aResult : inDefault;
 		}
-		public static string GetString(string inKey, string inDefault = "")
-		{
-			string aValue;
-			return sValues.TryGetValue(inKey, out aValue) ? aValue : inDefault;
-		}
 		public static void SetInt(string inKey, int inValue) { Set(inKey, inValue.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string inKey, float inValue) { Set(inKey, inValue.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string inKey, string inValue) { Set(inKey, inValue); }
-		public static bool HasKey(string inKey) { return sValues.ContainsKey(inKey); }
-		public static void DeleteKey(string inKey) { sValues.Remove(inKey); Save(); }
 		public static void DeleteAll() { sValues.Clear(); Save(); }
 	}
 

@@ -101,7 +101,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 
         public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : -1;
-        public static string LayerToName(int layer) => layer == 0 ? "Default" : "";
     }
 
     public static class Physics
