@@ -135,6 +135,7 @@ public class NoDebug
 				if (single1 > inPointTime)
 				{
 					NoDebug.DrawLocator(vector3, inPointSize, inPointColor);
+					Gizmos.color = inColor;
 					flag = true;
 				}
 			}

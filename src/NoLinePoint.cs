@@ -274,8 +274,8 @@ public class NoLinePoint : MonoBehaviour
         {
             var theseSegmentPoints = mLine.points;
 
-            // first section of line
-            if (mIndex == 0)
+            // the segment the point is on; past the last point, the last segment
+            if (mIndex < theseSegmentPoints.Length - 1)
                 return Vector3.Normalize(theseSegmentPoints[mIndex + 1] - theseSegmentPoints[mIndex]);
 
             return Vector3.Normalize(theseSegmentPoints[mIndex] - theseSegmentPoints[mIndex - 1]);

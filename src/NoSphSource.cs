@@ -181,7 +181,6 @@ public class NoSphSource : MonoBehaviour
         {
             material = inMat;
             position = inPosition;
-            direction = inDir;
             size = inSize;
             speed = inSpeed;
             delay = inDelay;
@@ -190,6 +189,7 @@ public class NoSphSource : MonoBehaviour
             float length = Mathf.Sqrt(inDir.x * inDir.x + inDir.y * inDir.y);
             inDir.x = inDir.x / length;
             inDir.y = inDir.y / length;
+            direction = inDir;
         }
 
         public Material material;

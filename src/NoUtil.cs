@@ -492,6 +492,7 @@ public class NoUtil
 	public static void StampTextureColors (ref Color[] inTextureColors, int inTextureWidth, int inTextureHeight, ref Color[] inStampColors, int inStampWidth, int inStampHeight, int inX, int inY)
 	{
 		int currentTextureIndex = 0;
+		int stampStride = inStampWidth;
 		
 		if (inX + inStampWidth > inTextureWidth)
 		{
@@ -508,7 +509,7 @@ public class NoUtil
 			currentTextureIndex = ((inY+yc) * inTextureWidth) + inX;
 			for (int xc = 0; xc < inStampWidth; xc++)
 			{
-				stampColor = inStampColors[yc * inStampWidth + xc];
+				stampColor = inStampColors[yc * stampStride + xc];
 				inTextureColors[currentTextureIndex].r += stampColor.r * stampColor.a;
 				inTextureColors[currentTextureIndex].g += stampColor.g * stampColor.a;
 				inTextureColors[currentTextureIndex].b += stampColor.b * stampColor.a;

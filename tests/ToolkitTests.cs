@@ -67,6 +67,7 @@ public class ToolkitTests
 		Near(Vector3.forward, aPoint.dir);
 		aPoint.TranslateAlongLine(3f);
 		Near(V(1, 0, 2), aPoint.transform.position);
+		Near(Vector3.right, aPoint.dir);
 		Assert.Equal(0.75f, aPoint.mPercent, 3);
 		Near(V(-0.5f, 0, 0.5f), aPoint.GetNormal(Vector3.up));
 		aPoint.TranslatePercentOfLine(0.25f);
@@ -207,12 +208,17 @@ public class ToolkitTests
 		Mesh aMesh = new Mesh { vertices = new[] { V(0, 0, 0), V(2, 0, 0), V(2, 0, 2), V(0, 0, 2) }, uv = new[] { Vector2.zero, Vector2.right, Vector2.one, Vector2.up }, triangles = new[] { 0, 1, 2, 0, 2, 3 } };
 		aT.position = V(10, 0, 0);
 		Near(V(10.5f, 0, 1.5f), NoUtil.GetUVWorldPos(aMesh, aT, 0.25f, 0.75f));
-		Color[] aTexture = new Color[6], aStamp = { new Color(1, 0, 0, 0.5f), Color.green, Color.blue, Color.white };
+		Color aBlue = new Color(0, 0, 1);
+		Color[] aTexture = new Color[6], aStamp = { new Color(1, 0, 0, 0.5f), Color.green, aBlue, Color.white };
 		NoUtil.StampTextureColors(ref aTexture, 3, 2, ref aStamp, 2, 2, 1, 0);
-		Assert.Equal(new[] { default(Color), new Color(0.5f, 0, 0, 0.5f), Color.green, default(Color), Color.blue, Color.white }, aTexture);
-		Color[] aGradient = { Color.red, Color.green, Color.blue };
+		Assert.Equal(new[] { default(Color), new Color(0.5f, 0, 0, 0.5f), Color.green, default(Color), aBlue, Color.white }, aTexture);
+		// Clipped at the right edge, each row still reads its own stamp row.
+		aTexture = new Color[6];
+		NoUtil.StampTextureColors(ref aTexture, 3, 2, ref aStamp, 2, 2, 2, 0);
+		Assert.Equal(new[] { default(Color), default(Color), new Color(0.5f, 0, 0, 0.5f), default(Color), default(Color), aBlue }, aTexture);
+		Color[] aGradient = { Color.red, Color.green, aBlue };
 		Assert.Equal(new Color(0.5f, 0.5f, 0, 1), NoUtil.GetColor(aGradient, 0.25f));
-		Assert.Equal(Color.blue, NoUtil.GetColor(aGradient, 1f));
+		Assert.Equal(aBlue, NoUtil.GetColor(aGradient, 1f));
 		Near(V(1, 0, 1), NoUtil.GetPointAlongLine(new[] { V(0, 0, 0), V(0, 0, 1), V(2, 0, 1) }, 2f));
 		Assert.Equal("2,000,000,000", NoUtil.GetComaSeperatedValue("2000000000"));
 	}
@@ -229,8 +235,10 @@ public class ToolkitTests
 		Assert.All(aCircle, d => Assert.Equal(2f, (d.end - V(1, 0, 0)).magnitude, 3));
 		Drawing[] aLocator = Draw(() => NoDebug.DrawLocator(V(0, 0, 0), 0.5f));
 		Assert.Equal(new[] { Color.green, Color.red, Color.grey, Color.grey, Color.grey, Color.grey }, aLocator.Select(d => d.color));
-		Drawing[] aPath = Draw(() => NoDebug.DrawTrajectory(V(0, 0, 0), V(1, 0, 0), 0.5f, V(0, -10, 0), Color.blue, true, 0.25f, Color.yellow, 0.1f));
-		Assert.Equal(4, aPath.Count(d => d.color.Equals(Color.yellow)));
+		Color aBlue = new Color(0, 0, 1), aYellow = new Color(1, 1, 0);
+		Drawing[] aPath = Draw(() => NoDebug.DrawTrajectory(V(0, 0, 0), V(1, 0, 0), 0.5f, V(0, -10, 0), aBlue, true, 0.25f, aYellow, 0.1f));
+		Assert.Equal(4, aPath.Count(d => d.color.Equals(aYellow)));
+		Assert.Equal(30, aPath.Count(d => d.color.Equals(aBlue)));
 		Near(V(0.4998f, -1.2906f, 0), aPath.Last().end);
 		NoDebug.Log("a", 1, 2.5f);
 		Assert.Equal("a  |  1  |  2.5", Play.Lines.Last());
@@ -300,6 +308,7 @@ public class ToolkitTests
 		Host.Step();
 		Drawing[] aFirst = Drawn("WireSphere");
 		Assert.Equal(21, aFirst.Length);
+		Assert.InRange(aFirst.Max(d => d.start.y) - aFirst.Min(d => d.start.y), 0.1f, 0.6f);
 		Host.Step();
 		Assert.Equal(42, Drawn("WireSphere").Length);
 		Assert.True(Drawn("WireSphere")[0].start.x > aFirst[0].start.x);
@@ -370,7 +379,7 @@ public class ToolkitTests
 		Play.Type("click ShareIt", "click Wipe");
 		string aUrl = "https://play.google.com/store/apps/details?id=YOUR_ANDROID_APP_ID";
 		Assert.True(Play.Printed("[android] com.prisavio.noshare.Bridge.ShareText(Subj, Hi " + aUrl + ", Share via)"));
-		Assert.False(PlayerPrefs.HasKey("Best"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("Best", -1));
 		NoApple.OpenAppStore(123);
 		Assert.True(Play.Printed("[url] itms-apps://itunes.apple.com/app/id123"));
 		NoAchievement.ReportProgress("Score25", 50f);
