@@ -135,6 +135,8 @@ namespace UnityEngine
 	{
 		static Dictionary<string, string> sValues = new Dictionary<string, string>();
 
+		static PlayerPrefs() { Load(); }
+
 		static string path { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
 		internal static void Load()
