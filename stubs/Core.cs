@@ -85,7 +85,6 @@ namespace UnityEngine
 		Transform mTransform;
 
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string inName) : this(inName, new Type[0]) { }
@@ -158,12 +157,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponents<T>()
-		{
-			List<T> aFound = new List<T>();
-			foreach (Component aComponent in mComponents) if (aComponent is T && !aComponent.mIsDestroyed) aFound.Add((T)(object)aComponent);
-			return aFound.ToArray();
-		}
 		public T GetComponentInChildren<T>()
 		{
 			foreach (GameObject aGo in Host.Hierarchy(this))
@@ -185,11 +178,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type inType) { return mGameObject.GetComponent(inType); }
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInParent<T>()
 		{
@@ -200,8 +191,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-
-		public void SendMessage(string inMethod) { Host.SendMessage(mGameObject, inMethod, null); }
 
 		internal virtual void EngineUpdate(float inDeltaTime) { }
 	}

@@ -282,7 +282,6 @@ namespace UnityEngine
 			GameObject aGo = new GameObject(aSourceGo.name, inSource is RectTransform ? new Type[] { typeof(RectTransform) } : new Type[0]);
 			aGo.mIsActive = aSourceGo.mIsActive;
 			aGo.layer = aSourceGo.layer;
-			aGo.tag = aSourceGo.tag;
 			inMap[aSourceGo] = aGo;
 			inMap[inSource] = aGo.transform;
 			if (inParent != null) aGo.transform.SetParent(inParent, false);

@@ -46,8 +46,6 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
-        public bool useGravity { get; set; }
-        public bool isKinematic { get; set; }
 
         // Accumulated until the next physics step.
         private Vector3 mPendingAccel;
@@ -76,8 +74,6 @@ namespace UnityEngine
             Vector3 deltaV = mPendingDeltaV;
             mPendingAccel = Vector3.zero;
             mPendingDeltaV = Vector3.zero;
-            if (isKinematic) return;
-            if (useGravity) accel += Physics.gravity;
             velocity = velocity + deltaV + accel * dt;
             transform.position = transform.position + velocity * dt;
         }
@@ -86,11 +82,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct LayerMask
@@ -105,8 +98,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-
         internal struct Box
         {
             public Vector3 min, max;
@@ -153,11 +144,10 @@ namespace UnityEngine
                 if (layer < 0 || layer > 31 || (layerMask & (1 << layer)) == 0) continue;
                 Box box = c.WorldBox();
                 if (box.Contains(origin)) continue;
-                if (!Slab(origin, dir, box, out float t, out Vector3 normal) || t > best) continue;
+                if (!Slab(origin, dir, box, out float t) || t > best) continue;
                 found = true;
                 best = t;
                 hitInfo.point = origin + dir * t;
-                hitInfo.normal = normal;
                 hitInfo.distance = t;
                 hitInfo.collider = c;
             }
@@ -165,13 +155,10 @@ namespace UnityEngine
         }
 
         // Ray against an axis-aligned box: distance of entry (0 when starting on its skin).
-        private static bool Slab(Vector3 o, Vector3 d, Box b, out float tHit, out Vector3 normal)
+        private static bool Slab(Vector3 o, Vector3 d, Box b, out float tHit)
         {
             float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-            int nearAxis = 0;
-            float nearSign = 0f;
             tHit = 0f;
-            normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
                 float oi = Get(o, i), di = Get(d, i), lo = Get(b.min, i), hi = Get(b.max, i);
@@ -181,14 +168,12 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
-                float sign = -1f;
-                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; sign = 1f; }
-                if (t1 > tNear) { tNear = t1; nearAxis = i; nearSign = sign; }
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tNear) tNear = t1;
                 if (t2 < tFar) tFar = t2;
                 if (tNear > tFar || tFar < 0f) return false;
             }
             tHit = Math.Max(tNear, 0f);
-            normal = Axis(nearAxis, nearSign);
             return true;
         }
 
@@ -225,7 +210,7 @@ namespace UnityEngine
             // 2. push the bodies' solid colliders out of other solid colliders
             foreach (Rigidbody rb in bodies)
             {
-                if (rb == null || rb.isKinematic) continue;
+                if (rb == null) continue;
                 for (int i = 0; i < cols.Count; i++)
                 {
                     if (!ReferenceEquals(owners[i], rb) || cols[i].isTrigger) continue;
