@@ -31,7 +31,7 @@ public class NoDebug
 	{
 		Gizmos.color = inColor;
 		Gizmos.DrawLine(inPos, inPos + -inDir * inLength);
-		Vector3 vector3 = -inDir * inHeadSize;
+		Vector3 vector3 = -inDir;
 		vector3 = NoUtil.RotateVector(45f, vector3, inUp);
 		Gizmos.DrawLine(inPos, inPos + vector3 * inHeadSize);
 		vector3 = NoUtil.RotateVector(-90f, vector3, inUp);

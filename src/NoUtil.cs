@@ -34,7 +34,7 @@ public class NoUtil
 	public static float GetAngleBetweenTwoPoints (Transform inTransform0, Transform inTransform1)
 	{
 		Vector3 offset = inTransform1.position - inTransform0.position;
-		offset = inTransform1.InverseTransformPoint( offset );
+		offset = inTransform1.InverseTransformDirection( offset );
 		
 		float result = Mathf.Atan2( offset.y, offset.x ) * Mathf.Rad2Deg;
 		
@@ -201,8 +201,8 @@ public class NoUtil
 		string resultString = inFloat.ToString();
 		if (resultString.Contains("."))
 		{
-			if (resultString.IndexOf('.') + inDecimalPlaces < resultString.Length) // if there are more numeric chars after . then we want
-				resultString = resultString.Remove(resultString.IndexOf('.') + inDecimalPlaces);
+			if (resultString.IndexOf('.') + inDecimalPlaces + 1 < resultString.Length) // if there are more numeric chars after . then we want
+				resultString = resultString.Remove(resultString.IndexOf('.') + inDecimalPlaces + 1);
 		}
 		
 		return resultString;

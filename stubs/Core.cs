@@ -401,7 +401,7 @@ namespace UnityEngine
 		public void LookAt(Transform inTarget) { LookAt(inTarget.position); }
 
 		public Vector3 TransformPoint(Vector3 inPoint) { return localToWorldMatrix.MultiplyPoint(inPoint); }
-		public Vector3 InverseTransformPoint(Vector3 inPoint) { return worldToLocalMatrix.MultiplyPoint(inPoint); }
+		public Vector3 InverseTransformDirection(Vector3 inDirection) { return Quaternion.Inverse(rotation) * inDirection; }
 	}
 
 	public class RectTransform : Transform

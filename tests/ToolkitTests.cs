@@ -221,6 +221,10 @@ public class ToolkitTests
 		Assert.Equal(aBlue, NoUtil.GetColor(aGradient, 1f));
 		Near(V(1, 0, 1), NoUtil.GetPointAlongLine(new[] { V(0, 0, 0), V(0, 0, 1), V(2, 0, 1) }, 2f));
 		Assert.Equal("2,000,000,000", NoUtil.GetComaSeperatedValue("2000000000"));
+		Assert.Equal(new[] { "3.14", "2.5" }, new[] { NoUtil.GetFloatString(3.14159f, 2), NoUtil.GetFloatString(2.5f, 1) });
+		Transform aAbove = new GameObject("Above").transform;
+		aAbove.position = V(10, 1, 0);
+		Assert.Equal(90f, NoUtil.GetAngleBetweenTwoPoints(aT, aAbove), 3);
 	}
 
 	[Fact]
@@ -230,6 +234,7 @@ public class ToolkitTests
 		Drawing[] aArrow = Draw(() => NoDebug.DrawArrow(V(0, 0, 0), V(0, 0, 2), Vector3.up, 0.5f, Color.red, true));
 		Assert.Equal("Line Ray Ray Ray Ray", string.Join(" ", aArrow.Select(d => d.kind)));
 		Assert.All(aArrow.Skip(1), d => Assert.Equal(0.5f, (d.end - d.start).magnitude, 3));
+		Assert.Equal(new[] { 2f, 0.5f, 0.5f }, Draw(() => NoDebug.DrawArrow(V(0, 0, 0), Vector3.forward, Vector3.up, 0.5f, 2f, Color.red)).Select(d => (float)Math.Round((d.end - d.start).magnitude, 3)));
 		Drawing[] aCircle = Draw(() => NoDebug.DrawCircle(V(1, 0, 0), Vector3.up, Vector3.forward, 2f, Color.green, 8));
 		Assert.Equal(8, aCircle.Length);
 		Assert.All(aCircle, d => Assert.Equal(2f, (d.end - V(1, 0, 0)).magnitude, 3));
