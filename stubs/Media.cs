@@ -25,7 +25,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public float emissionRate;
+        private float mEmissionRate;
+        // A change of the rate shows on the printed screen.
+        public float emissionRate
+        {
+            get { return mEmissionRate; }
+            set { if (value != mEmissionRate) Host.Print("[particles] " + gameObject.name + " " + value); mEmissionRate = value; }
+        }
         public bool isPlaying { get; private set; }
 
         public void Play()

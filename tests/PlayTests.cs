@@ -95,6 +95,7 @@ public class PlayTests
 		Host.Advance(0.4f);
 		Assert.True(mPlayer.position.z > -0.3f);
 		Assert.Equal(new[] { 0.0f, 7.0f }, new[] { l.emissionRate, r.emissionRate });
+		Assert.Equal(new[] { "[particles] BlownPaperRight 7" }, Play.Lines.FindAll(a => a.StartsWith("[particles] BlownPaper")));
 		v.speed = -5.0f;
 		Assert.Equal(new[] { 7.0f, 0.0f }, new[] { l.emissionRate, r.emissionRate });
 		v.speed = 0.0f;
