@@ -29,17 +29,8 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object inObject) { return inObject != null; }
 
 		public static Object Instantiate(Object inOriginal) { return Host.Clone(inOriginal); }
-		public static Object Instantiate(Object inOriginal, Vector3 inPosition, Quaternion inRotation)
-		{
-			Object aClone = Host.Clone(inOriginal);
-			Transform aTransform = aClone is GameObject ? ((GameObject)aClone).transform : ((Component)aClone).transform;
-			aTransform.position = inPosition;
-			aTransform.rotation = inRotation;
-			return aClone;
-		}
 		public static T Instantiate<T>(T inOriginal) where T : Object { return (T)Host.Clone(inOriginal); }
 
 		public static void Destroy(Object inObject) { if (inObject != null) Host.sPendingDestroys.Add(inObject); }
@@ -86,7 +77,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string inName) : this(inName, new Type[0]) { }
 		public GameObject(string inName, params Type[] inComponents)
 		{
@@ -137,10 +127,7 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent aRequire in inType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type aNeeded in new Type[] { aRequire.m_Type0, aRequire.m_Type1 })
-				{
-					if (aNeeded != null && GetComponent(aNeeded) == null) AddComponent(aNeeded);
-				}
+				if (GetComponent(aRequire.m_Type0) == null) AddComponent(aRequire.m_Type0);
 			}
 			Component aComponent = (Component)Activator.CreateInstance(inType, true);
 			Attach(aComponent);
@@ -180,7 +167,6 @@ namespace UnityEngine
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type inType) { return mGameObject.GetComponent(inType); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInParent<T>()
 		{
@@ -272,7 +258,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -296,13 +282,12 @@ namespace UnityEngine
 			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
 			set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
@@ -381,15 +366,13 @@ namespace UnityEngine
 		public void Translate(float inX, float inY, float inZ, Space inSpace = Space.Self) { Translate(new Vector3(inX, inY, inZ), inSpace); }
 		public void Translate(Vector3 inTranslation, Space inSpace = Space.Self)
 		{
-			position += inSpace == Space.Self ? rotation * inTranslation : inTranslation;
+			position += rotation * inTranslation;
 		}
 
 		public void Rotate(float inX, float inY, float inZ, Space inSpace = Space.Self) { Rotate(new Vector3(inX, inY, inZ), inSpace); }
 		public void Rotate(Vector3 inEulers, Space inSpace = Space.Self)
 		{
-			Quaternion aTurn = Quaternion.Euler(inEulers);
-			if (inSpace == Space.Self) mLocalRotation = mLocalRotation * aTurn;
-			else rotation = aTurn * rotation;
+			mLocalRotation = mLocalRotation * Quaternion.Euler(inEulers);
 		}
 
 		public void LookAt(Vector3 inTarget) { LookAt(inTarget, Vector3.up); }
@@ -398,7 +381,6 @@ namespace UnityEngine
 			Vector3 aForward = inTarget - position;
 			if (aForward != Vector3.zero) rotation = Quaternion.LookRotation(aForward, inUp);
 		}
-		public void LookAt(Transform inTarget) { LookAt(inTarget.position); }
 
 		public Vector3 TransformPoint(Vector3 inPoint) { return localToWorldMatrix.MultiplyPoint(inPoint); }
 		public Vector3 InverseTransformDirection(Vector3 inDirection) { return Quaternion.Inverse(rotation) * inDirection; }
@@ -413,9 +395,7 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
 		public RequireComponent(Type inType) { m_Type0 = inType; }
-		public RequireComponent(Type inType0, Type inType1) { m_Type0 = inType0; m_Type1 = inType1; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

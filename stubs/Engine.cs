@@ -92,9 +92,9 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { Android = 11 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -165,14 +165,7 @@ namespace UnityEngine
 			int aResult;
 			return sValues.TryGetValue(inKey, out aValue) && int.TryParse(aValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out aResult) ? aResult : inDefault;
 		}
-		public static float GetFloat(string inKey, float inDefault = 0f)
-		{
-			string aValue;
-			float aResult;
-			return sValues.TryGetValue(inKey, out aValue) && float.TryParse(aValue, NumberStyles.Float, CultureInfo.InvariantCulture, out aResult) ? aResult : inDefault;
-		}
 		public static void SetInt(string inKey, int inValue) { Set(inKey, inValue.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string inKey, float inValue) { Set(inKey, inValue.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void DeleteAll() { sValues.Clear(); Save(); }
 	}
 

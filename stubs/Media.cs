@@ -1,6 +1,6 @@
 // A stand-in for the Unity engine's media and drawing side (audio, particles, animation, meshes,
 // textures, gizmos, immediate-mode GUI), written for this project. Nothing is rendered or heard:
-// what a player would notice is printed, and what is drawn is recorded for the current frame.
+// what a player would notice is printed, and what gizmos draw is recorded for the current frame.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,15 +12,12 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Host.Print("[audio] " + gameObject.name);
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
     }
 
     public class ParticleSystem : Component
@@ -32,18 +29,14 @@ namespace UnityEngine
             get { return mEmissionRate; }
             set { if (value != mEmissionRate) Host.Print("[particles] " + gameObject.name + " " + value); mEmissionRate = value; }
         }
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             Host.Print("[particles] " + gameObject.name);
         }
 
-        public void Stop() { isPlaying = false; }
-
         // Fast-forwards to time t and leaves the system paused, as Unity does.
-        public void Simulate(float t) { isPlaying = false; }
+        public void Simulate(float t) { }
     }
 
     public class AnimationEvent
@@ -129,7 +122,6 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name;
         public float time;
     }
 
@@ -150,7 +142,7 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip newClip, string newName)
         {
-            mStates[newName] = new AnimationState { name = newName };
+            mStates[newName] = new AnimationState();
             if (clip == null) clip = newClip;
         }
 
@@ -294,7 +286,6 @@ namespace UnityEngine
         public string kind;
         public Vector3 start, end, size;
         public float radius;
-        public string text;
         public Color color;
 
         public override string ToString()
@@ -303,8 +294,6 @@ namespace UnityEngine
             {
                 case "WireSphere": return string.Format(CultureInfo.InvariantCulture, "WireSphere {0} r={1:0.###} {2}", start, radius, color);
                 case "WireCube": return "WireCube " + start + " size " + size + " " + color;
-                case "Button":
-                case "Box": return kind + " \"" + text + "\" " + color;
                 default: return kind + " " + start + " -> " + end + " " + color;
             }
         }
@@ -319,7 +308,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             sDrawn.Clear();
-            GUILayout.sDrawn.Clear();
             color = Color.white;
             GUI.color = Color.white;
         }
@@ -347,30 +335,15 @@ namespace UnityEngine
 
     public sealed class GUILayoutOption
     {
-        internal readonly bool isWidth;
-        internal readonly float value;
-        internal GUILayoutOption(bool isWidth, float value) { this.isWidth = isWidth; this.value = value; }
     }
 
     public static class GUILayout
     {
-        internal static readonly List<Drawing> sDrawn = new List<Drawing>();
-        public static IList<Drawing> drawn => sDrawn.AsReadOnly();
-
-        public static GUILayoutOption Width(float width) => new GUILayoutOption(true, width);
-        public static GUILayoutOption Height(float height) => new GUILayoutOption(false, height);
+        public static GUILayoutOption Width(float width) => new GUILayoutOption();
+        public static GUILayoutOption Height(float height) => new GUILayoutOption();
 
         // Nobody can press an on-screen GUI button here, so it never reports a press.
-        public static bool Button(string text, params GUILayoutOption[] options) { Record("Button", text, options); return false; }
-        public static void Box(string text, params GUILayoutOption[] options) { Record("Box", text, options); }
-
-        private static void Record(string kind, string text, GUILayoutOption[] options)
-        {
-            Vector3 size = Vector3.zero;
-            if (options != null)
-                foreach (GUILayoutOption o in options)
-                    if (o != null) { if (o.isWidth) size.x = o.value; else size.y = o.value; }
-            sDrawn.Add(new Drawing { kind = kind, text = text, size = size, color = GUI.color });
-        }
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static void Box(string text, params GUILayoutOption[] options) { }
     }
 }

@@ -7,12 +7,10 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Acceleration, VelocityChange }
 
     public class Collider : Component
     {
-        private bool mEnabled = true;
-        public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
         public bool isTrigger;
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
@@ -24,8 +22,8 @@ namespace UnityEngine
             return new Physics.Box(p, p);
         }
 
-        // Not destroyed, enabled and on an active object.
-        internal bool IsLive => this != null && mEnabled && gameObject.activeInHierarchy;
+        // Not destroyed and on an active object.
+        internal bool IsLive => this != null && gameObject.activeInHierarchy;
     }
 
     public class BoxCollider : Collider
@@ -45,25 +43,18 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public float mass { get; set; } = 1f;
 
         // Accumulated until the next physics step.
         private Vector3 mPendingAccel;
         private Vector3 mPendingDeltaV;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: mPendingAccel += force / m; break;
-                case ForceMode.Acceleration: mPendingAccel += force; break;
-                case ForceMode.Impulse: mPendingDeltaV += force / m; break;
-                case ForceMode.VelocityChange: mPendingDeltaV += force; break;
-            }
+            if (mode == ForceMode.Acceleration) mPendingAccel += force;
+            else mPendingDeltaV += force;
         }
 
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
+        public void AddForce(float x, float y, float z, ForceMode mode)
         {
             AddForce(new Vector3(x, y, z), mode);
         }
@@ -81,18 +72,10 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
-        public float distance;
-        public Collider collider;
     }
 
     public struct LayerMask
     {
-        public int value;
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-
         public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : -1;
     }
 
@@ -147,9 +130,6 @@ namespace UnityEngine
                 if (!Slab(origin, dir, box, out float t) || t > best) continue;
                 found = true;
                 best = t;
-                hitInfo.point = origin + dir * t;
-                hitInfo.distance = t;
-                hitInfo.collider = c;
             }
             return found;
         }

@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Prime31
 {
-    public enum GPGToastPlacement { Top, Bottom, Center }
+    public enum GPGToastPlacement { Top }
 
     public static class GPGManager
     {

@@ -35,6 +35,6 @@ namespace UnityEngine.UI
 
         // Listeners added at run time are not copied by Instantiate, as in Unity.
         [System.NonSerialized] private ButtonClickedEvent mOnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return mOnClick; } set { mOnClick = value; } }
+        public ButtonClickedEvent onClick { get { return mOnClick; } }
     }
 }

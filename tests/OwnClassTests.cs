@@ -84,17 +84,13 @@ public class OwnClassTests
 	}
 
 	[Fact]
-	public void JsonRoundTripsNestedValues()
+	public void JsonRoundTripsFlatStringObjectsOnly()
 	{
-		Hashtable aInner = new Hashtable { { "s", "say \"hi\"\nbye" } };
-		Hashtable aTable = new Hashtable { { "list", new ArrayList { 1, "a" } }, { "inner", aInner }, { "n", 2.5 }, { "b", true }, { "z", null } };
-		Hashtable aBack = NoJSON.JSONDecode(NoJSON.JSONEncode(aTable)) as Hashtable;
-		Assert.Equal(5, aBack.Count);
-		Assert.Equal(new ArrayList { 1.0, "a" }, aBack["list"]);
-		Assert.Equal("say \"hi\"\nbye", ((Hashtable)aBack["inner"])["s"]);
-		Assert.Equal(2.5, aBack["n"]);
-		Assert.Equal(true, aBack["b"]);
-		Assert.True(aBack.ContainsKey("z") && aBack["z"] == null);
-		foreach (string aBad in new[] { "{\"a\":1", "[1,]", "tru", "{} x" }) Assert.Null(NoJSON.JSONDecode(aBad));
+		Dictionary<string, string> aValues = new Dictionary<string, string> { { "0X", "-1.5E-05" }, { "s", "say \"hi\"\nbye" } };
+		Hashtable aBack = NoJSON.JSONDecode(NoJSON.JSONEncode(aValues)) as Hashtable;
+		Assert.Equal(2, aBack.Count);
+		Assert.Equal("-1.5E-05", aBack["0X"]);
+		Assert.Equal("say \"hi\"\nbye", aBack["s"]);
+		foreach (string aBad in new[] { "{\"a\":\"1\"", "[\"a\"]", "{\"a\":1}", "null", "{} x" }) Assert.Null(NoJSON.JSONDecode(aBad));
 	}
 }
