@@ -1,7 +1,7 @@
 /*
  * Calls handlers registered for a key going down or up. The first AddEvent creates a "NoKey"
- * object that survives scene loads and polls Input every frame; when that object is destroyed the
- * handler table is cleared, and the next AddEvent creates a new poller.
+ * object in the current scene that polls Input every frame; when that object is destroyed, as its
+ * scene goes, the handler table is cleared, and the next AddEvent creates a new poller.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -28,7 +28,6 @@ public class NoKey : MonoBehaviour
 		if (sInstance == null)
 		{
 			GameObject go = new GameObject("NoKey");
-			DontDestroyOnLoad(go);
 			go.AddComponent<NoKey>();
 		}
 

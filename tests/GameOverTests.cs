@@ -110,8 +110,12 @@ public class GameOverTests
 	public void ReturnReloadsAndEscapeQuits()
 	{
 		Play.ToGame();
-		Play.Type("key Return", "wait 0.6");
-		Assert.Equal(new[] {"[scene] Loader", "[scene] Game", "[scene] Loader", "[scene] Game"}, Play.Lines.FindAll(l => l.StartsWith("[scene]")));
+		Play.Type("key DownArrow", "wait 0.2", "key Return", "wait 0.6", "key Return", "wait 0.6");
+		Assert.Equal(new[] {"[scene] Loader", "[scene] Game", "[scene] Loader", "[scene] Game", "[scene] Loader", "[scene] Game"}, Play.Lines.FindAll(l => l.StartsWith("[scene]")));
+		// The handlers went with their scene: one DownArrow switches lane once.
+		int aChanges = Play.Lines.FindAll(l => l == "[audio] LaneChange").Count;
+		Play.Type("key DownArrow");
+		Assert.Equal(aChanges + 1, Play.Lines.FindAll(l => l == "[audio] LaneChange").Count);
 		Play.Type("key Escape");
 		Assert.True(Host.isQuit);
 		Assert.Equal("[quit]", Play.Lines[Play.Lines.Count - 1]);
