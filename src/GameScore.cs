@@ -63,23 +63,24 @@ public class GameScore : MonoBehaviour {
         mAchieve1.Report( 100 );
       }
     }
-    else if( mAchieve1 != null && mAchieve10.isAchieved == false ) {
+    if( mAchieve1 != null && mAchieve10.isAchieved == false ) {
       if( mScore >= 10 ) {
         mAchieve10.Report( 100 );
       }
     }
-    else if( mAchieve1 != null && mAchieve25.isAchieved == false ) {
+    if( mAchieve1 != null && mAchieve25.isAchieved == false ) {
       if( mScore >= 25 ) {
         mAchieve25.Report( 100 );
       }
     }
-    else if( mAchieve1 != null && mAchieve50.isAchieved == false ) {
+    if( mAchieve1 != null && mAchieve50.isAchieved == false ) {
       if( mAchieve1 != null ) {
         if( mScore >= 50 ) {
           mAchieve50.Report( 100 );
         }
       }
-    } else if( mAchieve1 != null && mAchieve100.isAchieved == false ) {
+    }
+    if( mAchieve1 != null && mAchieve100.isAchieved == false ) {
       if( mScore >= 100 ) {
         mAchieve100.Report( 100 );
       }

@@ -227,7 +227,13 @@ public class NoGameCenter : MonoBehaviour
 			}
 			else
 			{
-				PlayGameServices.incrementAchievement(inId, (int)inProgress);
+				// inProgress is the whole progress so far; the service takes the steps since the last report
+				int steps = (int)inProgress - PlayerPrefs.GetInt(string.Concat("NoGameCenterProgress", inId), 0);
+				if (steps > 0)
+				{
+					PlayerPrefs.SetInt(string.Concat("NoGameCenterProgress", inId), (int)inProgress);
+					PlayGameServices.incrementAchievement(inId, steps);
+				}
 			}
 		}
 		else if (this.mIsDebug)
@@ -301,6 +307,7 @@ public class NoGameCenter : MonoBehaviour
 	public void SignOut()
 	{
 		PlayGameServices.signOut();
+		this.OnSignedOut();
 	}
 
 	public event NoGameCenter.OnString HandleAchievementReportFailed;

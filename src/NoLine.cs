@@ -485,6 +485,7 @@ public class NoLine : MonoBehaviour
 		{
 			return;
 		}
+		mRotationInfos.Sort((a, b) => a.mIndex.CompareTo(b.mIndex));
 		
 		RotationInfo aInfo0;
 		RotationInfo aInfo1;

@@ -87,8 +87,17 @@ public class NoLinePoint : MonoBehaviour
         // If someone goes and changes a percent value in the editor we need to update the point location.
         TranslateAlongLine(mPercent * mLine.distance);
 
-        // Subscribe to line's delegate so if the line moves at runtime we can update the distance along the new line.
+        // Subscribe to line's delegate so if the line moves at runtime we can update the distance along the new line, once however often Start runs.
+        mLine.HandleLineMoved -= OnLineMoved;
         mLine.HandleLineMoved += OnLineMoved;
+    }
+
+    void OnDestroy()
+    {
+        if (mLine != null)
+        {
+            mLine.HandleLineMoved -= OnLineMoved;
+        }
     }
 
 	/// <summary>

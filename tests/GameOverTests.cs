@@ -38,18 +38,18 @@ public class GameOverTests
 	}
 
 	[Fact]
-	public void BestScoreAndAchievementsOutliveARestartOneAchievementAGame()
+	public void BestScoreAndAchievementsOutliveARestartEveryTierReachedInAGame()
 	{
 		Play.ToGame();
 		EndGame(12);
 		Assert.True(Achieved("Score1"));
-		Assert.False(Achieved("Score10"));
+		Assert.True(Achieved("Score10"));
+		Assert.False(Achieved("Score25"));
 		Play.ToGame(inIsFirstRun: false);
-		Assert.True(Achieved("Score1"));
+		Assert.True(Achieved("Score10"));
 		EndGame(10);
 		Host.Step();
 		Assert.Equal("[ui] Best \"best 12\", ScoreMessage \"I scored 10\\n Before I was recycled!\"", LastUi());
-		Assert.True(Achieved("Score10"));
 	}
 
 	[Fact]

@@ -39,8 +39,9 @@ public class ToolkitTests
 		Near(V(0, 0, 2), NoLine.GetClosestPoint(aLine, V(1, 0, 2), out float aDistance));
 		Assert.Equal(2f, aDistance, 3);
 		Near(V(0, 0, 0.5f), NoLine.GetClosestPoint(aLine, V(0, 1, 0.5f)));
-		aLine.SetRotationInfo(Quaternion.identity, 0);
+		// Set out of order, the infos still run along the line.
 		aLine.SetRotationInfo(Quaternion.Euler(0, 0, 90), 2);
+		aLine.SetRotationInfo(Quaternion.identity, 0);
 		aLine.SetRotationInfo(Quaternion.identity, 3);
 		aLine.UpdateRotations();
 		Near(V(-0.5f, 0.866f, 0), aLine.GetRotation(2f) * Vector3.up);
@@ -78,9 +79,18 @@ public class ToolkitTests
 		aPoint.Reset();
 		Assert.True(aPoint.isAtStart);
 		aPoint.TranslateAlongLine(3f);
+		int aMoves = 0;
+		aPoint.HandleMove += () => aMoves++;
 		aLine.transform.position = V(0, 1, 0);
 		Host.Step();
 		Near(V(1, 1, 2), aPoint.transform.position);
+		// Created points follow a line move once, and a destroyed one no more.
+		Assert.Equal(1, aMoves);
+		UnityEngine.Object.Destroy(aPoint.gameObject);
+		Host.Step();
+		aLine.transform.position = V(0, 2, 0);
+		Host.Step();
+		Assert.Equal(1, aMoves);
 	}
 
 	static NoLinePointMover Mover(NoLine inLine, float inVel, Repeat inRepeat)
@@ -341,10 +351,18 @@ public class ToolkitTests
 		Assert.True(Play.Printed("[play games] showLeaderboards (none)"));
 		Host.SendMessage(aCenter.gameObject, "OnApplicationPause", false);
 		Play.Type("click Out");
-		Host.SendMessage(aCenter.gameObject, "OnApplicationPause", true);
-		Assert.Equal(0, aSignOuts);
-		Host.SendMessage(aCenter.gameObject, "OnApplicationPause", false);
 		Assert.Equal(1, aSignOuts);
+		Assert.False(aCenter.isAuthenticated);
+		// Signed out, the achievements button signs in again instead of opening the board.
+		Play.Type("click Ach");
+		Assert.Single(Play.Lines, "[play games] showAchievements (none)");
+		Assert.True(aCenter.isAuthenticated);
+		// Signed out elsewhere while paused: seen on resume.
+		Prime31.PlayGameServices.signOut();
+		Host.SendMessage(aCenter.gameObject, "OnApplicationPause", true);
+		Assert.Equal(1, aSignOuts);
+		Host.SendMessage(aCenter.gameObject, "OnApplicationPause", false);
+		Assert.Equal(2, aSignOuts);
 		Assert.False(aCenter.isAuthenticated);
 		Play.Type("click Board");
 		Assert.True(Play.Printed("OpenLeaderboardFailed: Trying to Authenticate"));
