@@ -4,6 +4,9 @@ public class FallTrigger : MonoBehaviour
 {
     void OnTriggerEnter(Collider inCol)
     {
+        if (inCol.transform.parent == null)
+            return;
+
         Actor actor = inCol.transform.parent.GetComponent<Actor>();
         if ( actor == null )
             return;

@@ -94,6 +94,7 @@ public class NoSpline : MonoBehaviour
         if (!HandleCheck())
         {
             Debug.LogError("NoSpline: Handles Not Set");
+            return new Vector3[0];
         }
 
         t = 1.0f / (float)(mSteps - 1);
@@ -251,8 +252,8 @@ public class NoSpline : MonoBehaviour
     /// </summary>
     public void SetHandles(Transform inHandle0, Transform inHandle1, Transform inHandle2, Transform inHandle3)
     {
-        // Allocate handle array if it doesnt' already exist
-        if (mHandles == null)
+        // Allocate handle array if it doesnt' already exist or doesn't hold four handles
+        if (mHandles == null || mHandles.Length != 4)
         {
             mHandles = new Transform[4];
         }

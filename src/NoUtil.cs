@@ -141,7 +141,7 @@ public class NoUtil
 		float pInc = 1f / (inColors.Length - 1);
 		float p = 0;
 
-		float t = pInc * inColors.Length;
+		float t = pInc * (inColors.Length - 1);
 		if (inPercent > t)
 		{
 			inPercent = t;

@@ -100,7 +100,7 @@ public class TreadmillPatternRunner : MonoBehaviour
 				mPatternsDebug.Add(aPattern);
 				mPatternsDebug.Add(CreateMirrorPattern(aContainer, aPattern));
 				mPatternsDebug.Add(CreateBackwardPattern(aContainer, mPatternsDebug[0]));
-				mPatternsDebug.Add(CreateMirrorPattern(aContainer, mPatternsDebug[1]));
+				mPatternsDebug.Add(CreateMirrorPattern(aContainer, mPatternsDebug[2]));
 			
 				mDebugDeck = new NoProbabilityDeck(4, 1.0f);
 				

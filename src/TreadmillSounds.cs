@@ -33,6 +33,7 @@ public class TreadmillSounds : MonoBehaviour
 	void EvaluateFan()
 	{
 		mPushCount = 0;
+		StopAllCoroutines();
 		
 		if (mLeftPush == TreadmillPattern.Push.kNone && mRightPush == TreadmillPattern.Push.kNone)
 		{

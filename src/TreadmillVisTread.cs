@@ -44,7 +44,7 @@ public class TreadmillVisTread : MonoBehaviour
         for ( int i = 0; i < 16; ++i )
         {
             pos = attachPs[i].leftTrans.position;
-            rot = attachPs[i].rightTrans.rotation;
+            rot = attachPs[i].leftTrans.rotation;
 
             switch ( mLeftDir )
             {
