@@ -228,10 +228,11 @@ public class NoGameCenter : MonoBehaviour
 			else
 			{
 				// inProgress is the whole progress so far; the service takes the steps since the last report
-				int steps = (int)inProgress - PlayerPrefs.GetInt(string.Concat("NoGameCenterProgress", inId), 0);
+				string key = string.Concat("NoGameCenterProgress", inId);
+				int steps = (int)inProgress - PlayerPrefs.GetInt(key, 0);
 				if (steps > 0)
 				{
-					PlayerPrefs.SetInt(string.Concat("NoGameCenterProgress", inId), (int)inProgress);
+					PlayerPrefs.SetInt(key, (int)inProgress);
 					PlayGameServices.incrementAchievement(inId, steps);
 				}
 			}
