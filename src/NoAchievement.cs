@@ -10,7 +10,7 @@ public class NoAchievement : MonoBehaviour
 
 	public bool mIsProgressive;
 
-	private bool mIsListeningForAuthenticatoin;
+	private bool mIsListeningForAuthentication;
 
 	private NoStatBool mIsAchievedStat;
 
@@ -49,10 +49,10 @@ public class NoAchievement : MonoBehaviour
 		{
 			return;
 		}
-		string str = this.mID;
+		string id = this.mID;
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			str = this.mAndroidID;
+			id = this.mAndroidID;
 		}
 		if (inProgress >= 100)
 		{
@@ -62,7 +62,7 @@ public class NoAchievement : MonoBehaviour
 		this.mIsReportedStat.SetStat(false, true);
 		if (NoGameCenter.sInstance != null)
 		{
-			NoGameCenter.sInstance.ReportAchievement(str, inProgress);
+			NoGameCenter.sInstance.ReportAchievement(id, inProgress);
 		}
 		if (Application.isEditor && inProgress == 100)
 		{
@@ -73,12 +73,12 @@ public class NoAchievement : MonoBehaviour
 
 	public static void ReportProgress(string inId, float inProgress = 100)
 	{
-		NoAchievement[] noAchievementArray = UnityEngine.Object.FindObjectsOfType(typeof(NoAchievement)) as NoAchievement[];
-		for (int i = 0; i < (int)noAchievementArray.Length; i++)
+		NoAchievement[] achievements = UnityEngine.Object.FindObjectsOfType(typeof(NoAchievement)) as NoAchievement[];
+		for (int i = 0; i < achievements.Length; i++)
 		{
-			if (noAchievementArray[i].mID == inId)
+			if (achievements[i].mID == inId)
 			{
-				noAchievementArray[i].ReportAchieved((double)inProgress);
+				achievements[i].ReportAchieved(inProgress);
 				return;
 			}
 		}
@@ -94,7 +94,7 @@ public class NoAchievement : MonoBehaviour
 			}
 			else
 			{
-				this.mIsListeningForAuthenticatoin = true;
+				this.mIsListeningForAuthentication = true;
 				NoGameCenter.sInstance.HandleAuthentication += new NoGameCenter.OnAction(this.OnAuthentication);
 			}
 		}
@@ -108,9 +108,9 @@ public class NoAchievement : MonoBehaviour
 	private void OnAuthentication()
 	{
 		this.ReportAchieved(100);
-		if (this.mIsListeningForAuthenticatoin && NoGameCenter.sInstance != null)
+		if (this.mIsListeningForAuthentication && NoGameCenter.sInstance != null)
 		{
-			this.mIsListeningForAuthenticatoin = false;
+			this.mIsListeningForAuthentication = false;
 			NoGameCenter.sInstance.HandleAuthentication -= new NoGameCenter.OnAction(this.OnAuthentication);
 		}
 	}
@@ -121,7 +121,7 @@ public class NoAchievement : MonoBehaviour
 		{
 			NoGameCenter.sInstance.HandleAchievementReportFailed -= new NoGameCenter.OnString(this.OnReportFailed);
 			NoGameCenter.sInstance.HandleAchievementReportSucceeded -= new NoGameCenter.OnString(this.OnReportSucceeded);
-			if (this.mIsListeningForAuthenticatoin)
+			if (this.mIsListeningForAuthentication)
 			{
 				NoGameCenter.sInstance.HandleAuthentication -= new NoGameCenter.OnAction(this.OnAuthentication);
 			}

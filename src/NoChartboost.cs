@@ -76,17 +76,17 @@ public class NoChartboost : MonoBehaviour
 			UnityEngine.Debug.Log("NoChartboost:CanShowAd:False");
 			return false;
 		}
-		int num = PlayerPrefs.GetInt("NoChartboostRequests", 0);
-		num++;
-		if (num < this.mRequestCount)
+		int requests = PlayerPrefs.GetInt("NoChartboostRequests", 0);
+		requests++;
+		if (requests < this.mRequestCount)
 		{
 			UnityEngine.Debug.Log("NoChartboost:CanShowAd:False");
-			PlayerPrefs.SetInt("NoChartboostRequests", num);
+			PlayerPrefs.SetInt("NoChartboostRequests", requests);
 			return false;
 		}
 		UnityEngine.Debug.Log("NoChartboost:CanShowAd:True");
-		num = 0;
-		PlayerPrefs.SetInt("NoChartboostRequests", num);
+		requests = 0;
+		PlayerPrefs.SetInt("NoChartboostRequests", requests);
 		return true;
 	}
 

@@ -10,8 +10,8 @@ public class NoChartboostMoreGamesButton : MonoBehaviour
 
 	private void Awake()
 	{
-		NoButton component = base.GetComponent<NoButton>();
-		component.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButtonTriggered);
+		NoButton button = base.GetComponent<NoButton>();
+		button.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButtonTriggered);
 	}
 
 	private void OnButtonTriggered()

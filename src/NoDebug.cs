@@ -13,17 +13,17 @@ public class NoDebug
 	{
 		Gizmos.color = inColor;
 		Gizmos.DrawLine(inStartPos, inEndPos);
-		Vector3 vector3 = Vector3.Normalize(inStartPos - inEndPos) * -inHeadSize;
-		vector3 = NoUtil.RotateVector(45f, vector3, inUp);
-		Gizmos.DrawRay(inStartPos, vector3);
-		vector3 = NoUtil.RotateVector(-90f, vector3, inUp);
-		Gizmos.DrawRay(inStartPos, vector3);
+		Vector3 headRay = Vector3.Normalize(inStartPos - inEndPos) * -inHeadSize;
+		headRay = NoUtil.RotateVector(45f, headRay, inUp);
+		Gizmos.DrawRay(inStartPos, headRay);
+		headRay = NoUtil.RotateVector(-90f, headRay, inUp);
+		Gizmos.DrawRay(inStartPos, headRay);
 		if (isFlatLined)
 		{
-			vector3 = NoUtil.RotateVector(-45f, vector3, inUp);
-			Gizmos.DrawRay(inStartPos, vector3);
-			vector3 = NoUtil.RotateVector(180f, vector3, inUp);
-			Gizmos.DrawRay(inStartPos, vector3);
+			headRay = NoUtil.RotateVector(-45f, headRay, inUp);
+			Gizmos.DrawRay(inStartPos, headRay);
+			headRay = NoUtil.RotateVector(180f, headRay, inUp);
+			Gizmos.DrawRay(inStartPos, headRay);
 		}
 	}
 
@@ -31,31 +31,31 @@ public class NoDebug
 	{
 		Gizmos.color = inColor;
 		Gizmos.DrawLine(inPos, inPos + -inDir * inLength);
-		Vector3 vector3 = -inDir;
-		vector3 = NoUtil.RotateVector(45f, vector3, inUp);
-		Gizmos.DrawLine(inPos, inPos + vector3 * inHeadSize);
-		vector3 = NoUtil.RotateVector(-90f, vector3, inUp);
-		Gizmos.DrawLine(inPos, inPos + vector3 * inHeadSize);
+		Vector3 headDir = -inDir;
+		headDir = NoUtil.RotateVector(45f, headDir, inUp);
+		Gizmos.DrawLine(inPos, inPos + headDir * inHeadSize);
+		headDir = NoUtil.RotateVector(-90f, headDir, inUp);
+		Gizmos.DrawLine(inPos, inPos + headDir * inHeadSize);
 		if (isFlatLined)
 		{
-			vector3 = NoUtil.RotateVector(-45f, vector3, inUp);
-			Gizmos.DrawLine(inPos, inPos + vector3 * inHeadSize);
-			vector3 = NoUtil.RotateVector(180f, vector3, inUp);
-			Gizmos.DrawLine(inPos, inPos + vector3 * inHeadSize);
+			headDir = NoUtil.RotateVector(-45f, headDir, inUp);
+			Gizmos.DrawLine(inPos, inPos + headDir * inHeadSize);
+			headDir = NoUtil.RotateVector(180f, headDir, inUp);
+			Gizmos.DrawLine(inPos, inPos + headDir * inHeadSize);
 		}
 	}
 
 	public static void DrawCircle(Vector3 inPos, Vector3 inUp, Vector3 inRight, float inSize, Color inColor, int inCount = 16)
 	{
-		float single = 360f / (float)inCount;
-		Vector3 vector3 = inPos + inUp * inSize;
+		float angleStep = 360f / inCount;
+		Vector3 lastPos = inPos + inUp * inSize;
 		Gizmos.color = inColor;
 		for (int i = 0; i < inCount; i++)
 		{
-			inUp = NoUtil.RotateVector(single, inUp, inRight);
-			Vector3 vector31 = inPos + inUp * inSize;
-			Gizmos.DrawLine(vector3, vector31);
-			vector3 = vector31;
+			inUp = NoUtil.RotateVector(angleStep, inUp, inRight);
+			Vector3 nextPos = inPos + inUp * inSize;
+			Gizmos.DrawLine(lastPos, nextPos);
+			lastPos = nextPos;
 		}
 	}
 
@@ -66,23 +66,23 @@ public class NoDebug
 
 	public static void DrawLocator(Vector3 inPos, float inSize, Color inColor)
 	{
-		Vector3 vector3 = inPos;
+		Vector3 corner = inPos;
 		Gizmos.color = Color.green;
-		vector3.y = vector3.y + inSize;
-		Gizmos.DrawLine(inPos, vector3);
-		vector3.y = vector3.y - inSize;
+		corner.y = corner.y + inSize;
+		Gizmos.DrawLine(inPos, corner);
+		corner.y = corner.y - inSize;
 		Gizmos.color = Color.red;
-		vector3.x = vector3.x + inSize;
-		Gizmos.DrawLine(inPos, vector3);
+		corner.x = corner.x + inSize;
+		Gizmos.DrawLine(inPos, corner);
 		Gizmos.color = inColor;
 		inPos.y = inPos.y - inSize;
-		Gizmos.DrawLine(vector3, inPos);
-		vector3.x = vector3.x - inSize * 2f;
-		Gizmos.DrawLine(vector3, inPos);
+		Gizmos.DrawLine(corner, inPos);
+		corner.x = corner.x - inSize * 2f;
+		Gizmos.DrawLine(corner, inPos);
 		inPos.y = inPos.y + inSize * 2f;
-		Gizmos.DrawLine(vector3, inPos);
-		vector3.x = vector3.x + inSize * 2f;
-		Gizmos.DrawLine(vector3, inPos);
+		Gizmos.DrawLine(corner, inPos);
+		corner.x = corner.x + inSize * 2f;
+		Gizmos.DrawLine(corner, inPos);
 		Gizmos.color = Color.white;
 	}
 
@@ -93,50 +93,50 @@ public class NoDebug
 
 	public static void DrawLocator(Vector3 inUp, Vector3 inRight, Vector3 inPos, float inSize, Color inColor)
 	{
-		Vector3 vector3 = inPos;
-		Vector3 vector31 = inPos;
+		Vector3 a = inPos;
+		Vector3 b = inPos;
 		Gizmos.color = Color.green;
-		vector31 = vector3 + inSize * inUp;
-		Gizmos.DrawLine(vector3, vector31);
+		b = a + inSize * inUp;
+		Gizmos.DrawLine(a, b);
 		Gizmos.color = Color.red;
-		vector31 = vector3 + inSize * inRight;
-		Gizmos.DrawLine(vector3, vector31);
+		b = a + inSize * inRight;
+		Gizmos.DrawLine(a, b);
 		Gizmos.color = inColor;
-		vector3 = inPos + inSize * -inRight;
-		vector31 = inPos + inSize * inUp;
-		Gizmos.DrawLine(vector3, vector31);
-		vector3 = inPos + inSize * inRight;
-		Gizmos.DrawLine(vector31, vector3);
-		vector31 = inPos + inSize * -inUp;
-		Gizmos.DrawLine(vector3, vector31);
-		vector3 = inPos + inSize * -inRight;
-		Gizmos.DrawLine(vector31, vector3);
+		a = inPos + inSize * -inRight;
+		b = inPos + inSize * inUp;
+		Gizmos.DrawLine(a, b);
+		a = inPos + inSize * inRight;
+		Gizmos.DrawLine(b, a);
+		b = inPos + inSize * -inUp;
+		Gizmos.DrawLine(a, b);
+		a = inPos + inSize * -inRight;
+		Gizmos.DrawLine(b, a);
 		Gizmos.color = Color.white;
 	}
 
 	public static void DrawTrajectory(Vector3 inPos, Vector3 inVel, float inTime, Vector3 inGravity, Color inColor, bool inIsDrawPoint, float inPointTime, Color inPointColor, float inPointSize)
 	{
-		bool flag = false;
-		float single = 0.01666f;
-		float single1 = 0f;
-		int num = (int)(inTime / single);
+		bool isPointDrawn = false;
+		float step = 0.01666f;
+		float time = 0f;
+		int stepCount = (int)(inTime / step);
 		Gizmos.color = inColor;
-		Vector3 vector3 = inPos;
-		Vector3 vector31 = inPos;
-		for (int i = 0; i < num; i++)
+		Vector3 pos = inPos;
+		Vector3 nextPos = inPos;
+		for (int i = 0; i < stepCount; i++)
 		{
-			inVel = inVel + inGravity * single;
-			vector31 = vector3 + inVel * single;
-			Gizmos.DrawLine(vector3, vector31);
-			vector3 = vector31;
-			if (inIsDrawPoint && !flag)
+			inVel = inVel + inGravity * step;
+			nextPos = pos + inVel * step;
+			Gizmos.DrawLine(pos, nextPos);
+			pos = nextPos;
+			if (inIsDrawPoint && !isPointDrawn)
 			{
-				single1 = single1 + single;
-				if (single1 > inPointTime)
+				time = time + step;
+				if (time > inPointTime)
 				{
-					NoDebug.DrawLocator(vector3, inPointSize, inPointColor);
+					NoDebug.DrawLocator(pos, inPointSize, inPointColor);
 					Gizmos.color = inColor;
-					flag = true;
+					isPointDrawn = true;
 				}
 			}
 		}
@@ -145,29 +145,24 @@ public class NoDebug
 
 	public static void Log(params object[] inObjects)
 	{
-		string str = string.Empty;
-		for (int i = 0; i < (int)inObjects.Length; i++)
+		string message = string.Empty;
+		for (int i = 0; i < inObjects.Length; i++)
 		{
-			if (i == (int)inObjects.Length - 1)
+			if (i == inObjects.Length - 1)
 			{
-				object[] objArray = inObjects;
-				int num = i;
-				str = string.Concat(str, objArray[num].ToString());
+				message = string.Concat(message, inObjects[i].ToString());
 			}
 			else
 			{
-				object[] objArray1 = inObjects;
-				int num1 = i;
-				string str1 = string.Concat(str, objArray1[num1].ToString());
-				str = string.Concat(str1, "  |  ");
+				message = string.Concat(message, inObjects[i].ToString(), "  |  ");
 			}
 		}
-		Debug.Log(str);
+		Debug.Log(message);
 	}
 
 	public static bool GuiButton(int inWidth, int inHeight, string inContent)
 	{
-		if (GUILayout.Button(inContent, new GUILayoutOption[] { GUILayout.Width((float)inWidth), GUILayout.Height((float)inHeight) }))
+		if (GUILayout.Button(inContent, new GUILayoutOption[] { GUILayout.Width(inWidth), GUILayout.Height(inHeight) }))
 		{
 			return true;
 		}
@@ -176,16 +171,16 @@ public class NoDebug
 
 	public static void GuiBox(int inWidth, int inHeight, string inContent)
 	{
-		GUILayout.Box(inContent, new GUILayoutOption[] { GUILayout.Width((float)inWidth), GUILayout.Height((float)inHeight) });
+		GUILayout.Box(inContent, new GUILayoutOption[] { GUILayout.Width(inWidth), GUILayout.Height(inHeight) });
 	}
 
 	public static GUILayoutOption[] GuiOptionsArray(params GUILayoutOption[] inOptions)
 	{
-		GUILayoutOption[] gUILayoutOption = new GUILayoutOption[(int)inOptions.Length];
-		for (int i = 0; i < (int)inOptions.Length; i++)
+		GUILayoutOption[] options = new GUILayoutOption[inOptions.Length];
+		for (int i = 0; i < inOptions.Length; i++)
 		{
-			gUILayoutOption[i] = inOptions[i];
+			options[i] = inOptions[i];
 		}
-		return gUILayoutOption;
+		return options;
 	}
 }

@@ -18,10 +18,10 @@ public class NoGameCenterAchievementButton : MonoBehaviour
 
 	private void Start()
 	{
-		NoButton component = base.GetComponent<NoButton>();
-		if (component != null)
+		NoButton button = base.GetComponent<NoButton>();
+		if (button != null)
 		{
-			component.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButton);
+			button.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButton);
 		}
 	}
 }

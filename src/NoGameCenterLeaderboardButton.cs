@@ -23,10 +23,10 @@ public class NoGameCenterLeaderboardButton : MonoBehaviour
 
 	private void Awake()
 	{
-		NoButton component = base.GetComponent<NoButton>();
-		if (component != null)
+		NoButton button = base.GetComponent<NoButton>();
+		if (button != null)
 		{
-			component.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButton);
+			button.HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButton);
 		}
 		this.mName = this.mLeaderboardIdAndroid;
 	}
