@@ -259,7 +259,7 @@ public class NoGameCenter : MonoBehaviour
 			{
 				UnityEngine.Debug.Log(string.Concat(new string[] { "NoGameCenter:ReportScore:", inScore.ToString(), " | ", inLeaderboard }));
 			}
-			PlayGameServices.submitScore(inLeaderboard, (long)inScore, string.Empty);
+			PlayGameServices.submitScore(inLeaderboard, inScore, string.Empty);
 		}
 		else if (this.mIsDebug)
 		{

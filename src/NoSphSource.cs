@@ -460,7 +460,7 @@ public class NoSphSource : MonoBehaviour
                 ++mParticleCount;
                 ++emitter.count;
 
-                float r = ((float)k / (float)numParticles - 0.5f) * emitter.size;
+                float r = ((float)k / numParticles - 0.5f) * emitter.size;
 
                 // (-direction.y, direction.x) is the direction turned a quarter turn, so r spreads
                 // the row sideways across the stream.

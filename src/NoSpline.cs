@@ -97,7 +97,7 @@ public class NoSpline : MonoBehaviour
             return new Vector3[0];
         }
 
-        t = 1.0f / (float)(mSteps - 1);
+        t = 1.0f / (mSteps - 1);
 
         Vector3[] points;
 

@@ -30,7 +30,7 @@ public class TreadmillVisWheels : MonoBehaviour
 
     void Update()
     {
-        float dirMul = (int)mDir == 0 ? -1.0f : 1.0f;
+        float dirMul = mDir == TreadmillPattern.Dir.kForward ? -1.0f : 1.0f;
         for ( int i = 0; i < mWheelTransforms.Length; ++i )
         {
             mWheelTransforms[i].Rotate( 750.0f * dirMul * Time.deltaTime, 0.0f, 0.0f, Space.Self );
