@@ -182,7 +182,7 @@ public class ActorPhysics : MonoBehaviour {
 
   //------------------------------------------------------------------------------
   void OnLeftDir( TreadmillPattern.Dir inT ) {
-    mRightDir = inT;
+    mLeftDir = inT;
   }
 
   //------------------------------------------------------------------------------
@@ -204,6 +204,6 @@ public class ActorPhysics : MonoBehaviour {
   
   //------------------------------------------------------------------------------
   void OnRightDir( TreadmillPattern.Dir inT ) {
-    mLeftDir = inT;
+    mRightDir = inT;
   }
 }

@@ -123,11 +123,11 @@ public class NoGameCenter : MonoBehaviour
 		}
 	}
 
-	private void OnAchievementReportSuccededAndroid(string inString1, bool inString2)
+	private void OnAchievementReportSuccededAndroid(string inString1, bool inIsNewlyUnlocked)
 	{
 		if (this.mIsDebug)
 		{
-			NoDebug.Log(new object[] { string.Concat(new object[] { "NoGameCenter: OnAchievementReportSuccededAndroid: ", inString1, " : ", inString2 }) });
+			NoDebug.Log(new object[] { string.Concat(new object[] { "NoGameCenter: OnAchievementReportSuccededAndroid: ", inString1, " : ", inIsNewlyUnlocked }) });
 		}
 		if (this.HandleAchievementReportSucceeded != null)
 		{

@@ -328,18 +328,18 @@ public class NoLinePoint : MonoBehaviour
     /// <returns>The created LinePoint</returns>
     public static NoLinePoint Create(string inName, NoLine inLine)
     {
-        NoLinePoint sLinePoint;
+        NoLinePoint linePoint;
 
         // Create an object with the line point name
-        GameObject sLinePointObject = new GameObject(inName);
+        GameObject linePointObject = new GameObject(inName);
 
         // add a line point
-        sLinePoint = sLinePointObject.AddComponent<NoLinePoint>();
+        linePoint = linePointObject.AddComponent<NoLinePoint>();
 
         // Assign this line point to the parent line
-        sLinePoint.line = inLine;
+        linePoint.line = inLine;
 
-        return sLinePoint;
+        return linePoint;
     }
 
     /// <summary>

@@ -20,7 +20,6 @@ public class NoSocialShareButton : MonoBehaviour {
 	{
 		GetComponent<NoButton>().HandleButtonTriggered += OnButton;
 		mURL = "https://play.google.com/store/apps/details?id=" + mAndroidId;
-		mURL = "https://play.google.com/store/apps/details?id=" + mAndroidId;
 	}
 	
 	void Button ()

@@ -174,7 +174,7 @@ public class NoSphSimulation : MonoBehaviour
             Particle particle = mParticles[i];
             particle.mX = UnityEngine.Random.Range(mLowerLeftBounds.x, mUpperRightBounds.x);
             particle.mY = UnityEngine.Random.Range(mLowerLeftBounds.y, mUpperRightBounds.y);
-            particle.mM = kNearStiffness;
+            particle.mM = 0.1f;
         }
         mParticleCount = Mathf.Min(mParticleCount + kParticleCount, kMaxParticleCount);
     }
@@ -210,7 +210,7 @@ public class NoSphSimulation : MonoBehaviour
         {
             // Advances the clip by one frame at 30 fps, matching kFrameRate; Play and Sample then
             // apply that time to the object.
-            animation[animation.clip.name].time += 1.0f / 30.0f;
+            animation[animation.clip.name].time += 1.0f / kFrameRate;
             animation.Play();
             animation.Sample();
         }
@@ -559,8 +559,7 @@ public class NoSphSimulation : MonoBehaviour
                 if (dotV > 0)
                 {
                     dotV /= dist;
-                    float oneMinusDivh2 = 1 - dist / kH;
-                    float l = (kDt / 2f) * oneMinusDivh2 * (kLambda * dotV + kSigma * dotV * dotV);
+                    float l = (kDt / 2f) * oneMinusDivh * (kLambda * dotV + kSigma * dotV * dotV);
 
                     x -= l * rX * kDt;
                     y -= l * rY * kDt;

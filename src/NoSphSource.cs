@@ -405,8 +405,7 @@ public class NoSphSource : MonoBehaviour
                 if (dotV > 0)
                 {
                     dotV /= dist;
-                    float oneMinusDivh2 = 1 - dist / kH;
-                    float l = (kDt / 2f) * oneMinusDivh2 * (kLambda * dotV + kSigma * dotV * dotV);
+                    float l = (kDt / 2f) * oneMinusDivh * (kLambda * dotV + kSigma * dotV * dotV);
 
                     x -= l * rX * kDt;
                     y -= l * rY * kDt;
@@ -450,7 +449,7 @@ public class NoSphSource : MonoBehaviour
                 continue;
             }
 
-            int numParticles = (int)(emitter.size / kNearStiffness);
+            int numParticles = (int)(emitter.size / 0.1f);
             for (int k = 0; k <= numParticles && mParticleCount < kParticleCount; ++k)
             {
 

@@ -26,33 +26,33 @@ public class NoSpline : MonoBehaviour
     /// <returns>Returns spline object</returns>
     public static NoSpline CreateSplineGameObject(string inName, int inSteps)
     {
-        NoSpline lSpline;
+        NoSpline spline;
 
         // Create the spline root object
-        GameObject sSplineObject = new GameObject(inName);
+        GameObject splineObject = new GameObject(inName);
 
         // Create the handles that the NoSpline will use. DO NOT CHANGE THIS ORDER as the algorithm depends on them being in this order.
         GameObject vert0 = new GameObject("Vert0");
-        vert0.transform.parent = sSplineObject.transform;
+        vert0.transform.parent = splineObject.transform;
 
         GameObject vert1 = new GameObject("Vert1");
-        vert1.transform.parent = sSplineObject.transform;
+        vert1.transform.parent = splineObject.transform;
 
         GameObject vert2 = new GameObject("Vert2");
-        vert2.transform.parent = sSplineObject.transform;
+        vert2.transform.parent = splineObject.transform;
 
         GameObject vert3 = new GameObject("Vert3");
-        vert3.transform.parent = sSplineObject.transform;
+        vert3.transform.parent = splineObject.transform;
 
-        lSpline = sSplineObject.AddComponent<NoSpline>();     // add the spline
+        spline = splineObject.AddComponent<NoSpline>();     // add the spline
 
-        lSpline.FindHandles();
+        spline.FindHandles();
 
         // Set steps to user value
-        lSpline.mSteps = inSteps;
-        lSpline.ClampSteps();
+        spline.mSteps = inSteps;
+        spline.ClampSteps();
 
-        return lSpline;
+        return spline;
     }
 
     /// <summary>
