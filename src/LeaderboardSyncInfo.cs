@@ -8,8 +8,4 @@ public class LeaderboardSyncInfo
 	public NoStatFloat mFloatStat;
 
 	public string mLeaderboardId;
-
-	public LeaderboardSyncInfo()
-	{
-	}
 }

@@ -24,10 +24,6 @@ public class NoAchievement : MonoBehaviour
 		}
 	}
 
-	public NoAchievement()
-	{
-	}
-
 	private void Awake()
 	{
 		this.mIsAchievedStat = base.gameObject.AddComponent<NoStatBool>();

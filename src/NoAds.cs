@@ -5,10 +5,6 @@ public class NoAds : MonoBehaviour
 {
 	public static NoAds sInstance;
 
-	public NoAds()
-	{
-	}
-
 	private void Awake()
 	{
 		if (NoAds.sInstance != null)

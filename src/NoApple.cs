@@ -7,10 +7,6 @@ public class NoApple : MonoBehaviour
 
 	public int mTargetFrameRate = 60;
 
-	public NoApple()
-	{
-	}
-
 	public static void OpenAppStore(int inID)
 	{
 		if (Application.internetReachability != NetworkReachability.NotReachable)

@@ -27,10 +27,6 @@ public class NoChartboost : MonoBehaviour
 
 	public string mAppSignatureAndroid = string.Empty;
 
-	public NoChartboost()
-	{
-	}
-
 	private void Awake()
 	{
 		if (NoChartboost.sInstance == null)

@@ -4,10 +4,6 @@ using UnityEngine;
 [RequireComponent(typeof(NoButton))]
 public class NoChartboostMoreGamesButton : MonoBehaviour
 {
-	public NoChartboostMoreGamesButton()
-	{
-	}
-
 	private void Awake()
 	{
 		NoButton button = base.GetComponent<NoButton>();

@@ -5,10 +5,6 @@ public class NoDebug
 {
 	public static float sDebugLineWidths = 1f;
 
-	public NoDebug()
-	{
-	}
-
 	public static void DrawArrow(Vector3 inStartPos, Vector3 inEndPos, Vector3 inUp, float inHeadSize, Color inColor, bool isFlatLined = false)
 	{
 		Gizmos.color = inColor;

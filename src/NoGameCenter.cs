@@ -20,10 +20,6 @@ public class NoGameCenter : MonoBehaviour
 		}
 	}
 
-	public NoGameCenter()
-	{
-	}
-
 	private void Awake()
 	{
 		if (NoGameCenter.sInstance == null)

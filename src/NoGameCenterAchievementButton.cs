@@ -4,10 +4,6 @@ using UnityEngine;
 [RequireComponent(typeof(NoButton))]
 public class NoGameCenterAchievementButton : MonoBehaviour
 {
-	public NoGameCenterAchievementButton()
-	{
-	}
-
 	private void OnButton()
 	{
 		if (NoGameCenter.sInstance != null)

@@ -17,10 +17,6 @@ public class NoGameCenterLeaderboardButton : MonoBehaviour
 
 	private string mName = "DebugLeaderboard";
 
-	public NoGameCenterLeaderboardButton()
-	{
-	}
-
 	private void Awake()
 	{
 		NoButton button = base.GetComponent<NoButton>();

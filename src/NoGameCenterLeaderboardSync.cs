@@ -9,10 +9,6 @@ public class NoGameCenterLeaderboardSync : MonoBehaviour
 
 	public NoGameCenterLeaderboardSync.SyncConditions mSyncCondition = NoGameCenterLeaderboardSync.SyncConditions.kMissMatch;
 
-	public NoGameCenterLeaderboardSync()
-	{
-	}
-
 	public enum SyncConditions
 	{
 		kAlways,

@@ -3,10 +3,6 @@ using UnityEngine;
 [RequireComponent(typeof(NoButton))]
 public class NoGameCenterSignOutButton : MonoBehaviour
 {
-	public NoGameCenterSignOutButton()
-	{
-	}
-
 	private void Awake()
 	{
 		base.GetComponent<NoButton>().HandleButtonTriggered += new NoButton.OnButtonUp(this.OnButtonTriggered);
